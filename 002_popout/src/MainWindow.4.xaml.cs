@@ -6,6 +6,8 @@ using System.Windows.Controls;
 using System.IO;
 using System.Security.Cryptography;
 using System.Management;
+using System.Reflection;
+using System.Xml.XPath;
 using Microsoft.Win32;
 
 
@@ -327,6 +329,41 @@ namespace pop_out
             reg1.Close();
         }
 
+        [STAThread]
+        public static void Main()
+        {
+            // The window is not shown here: step_6 shows it when it finds an item.
+            Application app = new Application();
+            new MainWindow();
+            app.Run();
+        }
+
+        /// <summary>
+        /// Reads update.xml beside the program. Each model element whose name, os and refresh
+        /// (the last only where info() set a refreshtag) fit this machine fills, from each child
+        /// element, the string field of that name; fields it does not name stay null.
+        /// </summary>
+        private void fromXML()
+        {
+            XPathNavigator list = new XPathDocument(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\update.xml").CreateNavigator();
+            foreach (XPathNavigator model in list.Select("/update/model"))
+            {
+                if (model.GetAttribute("name", "") == modelname && model.GetAttribute("os", "") == OSbit
+                    && (refreshtag == null || model.GetAttribute("refresh", "") == refreshtag))
+                {
+                    foreach (XPathNavigator item in model.SelectChildren(XPathNodeType.Element))
+                    {
+                        GetType().GetField(item.Name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, item.Value);
+                    }
+                }
+            }
+        }
+
+        MainWindow f1;
+        bool _contentLoaded;
+        Label line1,
+              line2;
+
         /// <summary>
         /// The _contentLoaded guard makes a second call a no-op, so event handlers are attached and
         /// the labels are built only once.
@@ -340,6 +377,8 @@ namespace pop_out
             _contentLoaded = true;
 
             f1 = this;
+            f1.Width = 300;
+            f1.Height = 100;
             f1.Loaded += f1_Loaded;
             f1.MouseLeftButtonDown += f1_MouseLeftButtonDown;
 

@@ -372,7 +372,13 @@ namespace pop_out
             f1.Visibility = System.Windows.Visibility.Hidden;
             // ShowDialog blocks here until Window1 closes; the pop-up stays hidden rather than
             // closed, so w1 keeps the values info() copied into it.
-            w1.ShowDialog();
+            if (w1.ShowDialog() == true)
+            {
+                // RALLALIA unpacks the BIOS package (2013) or starts the installer (2012) that
+                // driver.xml names.
+                PostMessage(nprt, MSG_SHOW, (UIntPtr)(w1.u_item1 == "bios" ? 2013u : 2012u), IntPtr.Zero);
+            }
+            Environment.Exit(Environment.ExitCode);
         }
 
         public void language()
@@ -402,6 +408,8 @@ namespace pop_out
                     chinese_visible = false;
                     break;
             }
+            line1.Content = chinese_visible ? "有新的驅動程式更新" : "A driver update is available";
+            line2.Content = chinese_visible ? "按一下查看詳細資訊" : "Click for details";
         }
 
         private void get_pop()
