@@ -109,7 +109,7 @@ namespace RALLALIA.Tests
 
             first = StartAndWait();
             Assert.True(WaitFor(() => !Directory.Exists(Path.Combine(Temp, "bios"))), "temp/bios was not deleted");
-            Assert.Empty(Directory.GetFiles(Temp, "*.zip"));
+            Assert.True(WaitFor(() => Directory.GetFiles(Temp, "*.zip").Length == 0), "temp/*.zip was not deleted");
 
             second = Start();
             Assert.True(second.WaitForExit(30000), "the second RALLALIA did not exit");
