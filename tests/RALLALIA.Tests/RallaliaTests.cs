@@ -164,8 +164,10 @@ namespace RALLALIA.Tests
         [Fact]
         public void BiosUnpacksThePackageAndTheTimerStartsIt()
         {
+            // The package goes into temp after the load, which deletes temp\*.zip: a leftover shows when.
+            File.WriteAllText(Path.Combine(Temp, "old.zip"), "");
             first = StartAndWait();
-            // Put into temp after the start, since the load deletes temp\*.zip.
+            Assert.True(WaitFor(() => !File.Exists(Path.Combine(Temp, "old.zip"))), "temp/*.zip was not deleted");
             string package = Path.Combine(Temp, "bios.zip");
             using (ZipFile zip = new ZipFile())
             {
@@ -177,6 +179,7 @@ namespace RALLALIA.Tests
             Post(2013);
 
             Assert.True(WaitFor(() => Array.Exists(Ran(), line => line.EndsWith("flash.exe"))), "the BIOS tool was not started");
+            Assert.True(File.Exists(Path.Combine(Temp, "bios", "bios", "flash.exe")));
         }
 
         [Theory]
