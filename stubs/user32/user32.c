@@ -28,9 +28,7 @@ unsigned int RegisterWindowMessage(const char *name)
     return 0xC000 + (unsigned int)XInternAtom(d, name, False);
 }
 
-/* The top-level window titled title, as the handle Mono's message loop takes:
- * its first child, the form's client window. 0 when there is none.
- * A client leader (ICCCM: WM_CLIENT_LEADER naming itself) only holds properties for its
+/* A client leader (ICCCM: WM_CLIENT_LEADER naming itself) only holds properties for its
  * program, often under the same name, and is no window of the program's: it is skipped. */
 static int is_client_leader(Display *d, Window w)
 {
@@ -47,6 +45,8 @@ static int is_client_leader(Display *d, Window w)
     return leader;
 }
 
+/* The top-level window titled title, as the handle Mono's message loop takes:
+ * its first child, the form's client window. 0 when there is none. */
 intptr_t FindWindow(const char *class_name, const char *title)
 {
     Display *d = open_display();
