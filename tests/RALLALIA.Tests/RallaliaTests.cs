@@ -81,13 +81,6 @@ namespace RALLALIA.Tests
             return true;
         }
 
-        // Puts a copy of Marker.exe at path; it adds its path to ran.txt in the working folder.
-        static string Executable(string path)
-        {
-            File.Copy(Path.Combine(App, "Marker.exe"), path, true);
-            return path;
-        }
-
         // What the started executables wrote to ran.txt, one line each.
         string[] Ran()
         {
@@ -153,7 +146,10 @@ namespace RALLALIA.Tests
         [Fact]
         public void InstallStartsTheExecutableInDriverXml()
         {
-            DriverXml(Executable(Path.Combine(work, "setup.exe")));
+            // Marker.exe adds its path to ran.txt in the working folder when it runs.
+            string setup = Path.Combine(work, "setup.exe");
+            File.Copy(Path.Combine(App, "Marker.exe"), setup);
+            DriverXml(setup);
 
             first = StartAndWait();
             Post(2012);
