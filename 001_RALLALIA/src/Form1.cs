@@ -647,10 +647,11 @@ namespace RALLALIA
 
             }
             driver.Save(fuck);
-            ZipFile zip = ZipFile.Read(savepath);  //解壓縮  
-            zip.Password = "<zip-password>"; //解壓縮密碼
-            zip.ExtractAll(Application.StartupPath + "\\temp\\bios");            //解壓縮到指定路徑  
-            zip.Dispose();
+            using (ZipFile zip = ZipFile.Read(savepath))  //解壓縮  
+            {
+                zip.Password = "<zip-password>"; //解壓縮密碼
+                zip.ExtractAll(Application.StartupPath + "\\temp\\bios");            //解壓縮到指定路徑  
+            }
 
             timer1.Enabled = true;
         }
