@@ -15,7 +15,7 @@ namespace pop_out
         /// This compares every installed component version against the version listed for the
         /// model. It sets one *TF flag per component, where true means the component is flagged.
         /// Most blocks use the same rules. If the component object is null, the flag is false. If
-        /// the listed version is null, the flag is true. Otherwise the two dotted versions are
+        /// the installed version is null, the flag is true. Otherwise the two dotted versions are
         /// compared part by part as integers. The checks run in a fixed order, and the ap block
         /// must remain last because it returns early.
         /// </summary>
@@ -25,16 +25,16 @@ namespace pop_out
             {
                 if (chipsetLv != null)
                 {
-                    // The loop length comes from the installed version's part count, and the
-                    // listed version is indexed by the same i. The listed string therefore needs
-                    // at least as many '.' parts. Each part must parse as an Int32, or
-                    // Convert.ToInt32 throws and the remaining flags are left unset.
+                    // The loop length comes from the listed version's part count (chipset_v, from
+                    // update.xml); a part that the installed version (chipsetLv) lacks counts as 0,
+                    // as the ".0" added to a short CSVer.dll version does. Each part must parse as
+                    // an Int32, or Convert.ToInt32 throws and the remaining flags are left unset.
                     string[] chipset_version = chipset_v.Split('.');
                     string[] chipsetLv_version = chipsetLv.Split('.');
                     for (int i = 0; i < chipset_version.Length; i++)
                     {
                         var a = Convert.ToInt32(chipset_version[i]);
-                        var b = Convert.ToInt32(chipsetLv_version[i]);
+                        var b = i < chipsetLv_version.Length ? Convert.ToInt32(chipsetLv_version[i]) : 0;
                         // Comparison stops at the first part that differs. For example, chipset_v
                         // "10.1.5" against chipsetLv "10.1.3" gives 5 > 3 on the third part, so
                         // chipsetTF is true. Against "10.2.0", the second part gives 1 < 2, so the
@@ -59,7 +59,7 @@ namespace pop_out
                 }
                 else if (chipsetLv == null)
                 {
-                    // A component that is present but has no listed version is always flagged.
+                    // A listed component with no installed version found is always flagged.
                     chipsetTF = true;
                 }
 
@@ -77,7 +77,7 @@ namespace pop_out
                     for (int i = 0; i < vga_version.Length; i++)
                     {
                         var a = Convert.ToInt32(vga_version[i]);
-                        var b = Convert.ToInt32(vgaLv_version[i]);
+                        var b = i < vgaLv_version.Length ? Convert.ToInt32(vgaLv_version[i]) : 0;
                         if (a > b)
                         {
                             vgaTF = true;
@@ -114,7 +114,7 @@ namespace pop_out
                     for (int i = 0; i < audio_version.Length; i++)
                     {
                         var a = Convert.ToInt32(audio_version[i]);
-                        var b = Convert.ToInt32(audioLv_version[i]);
+                        var b = i < audioLv_version.Length ? Convert.ToInt32(audioLv_version[i]) : 0;
                         if (a > b)
                         {
                             audioTF = true;
@@ -151,7 +151,7 @@ namespace pop_out
                     for (int i = 0; i < lan_version.Length; i++)
                     {
                         var a = Convert.ToInt32(lan_version[i]);
-                        var b = Convert.ToInt32(lanLv_version[i]);
+                        var b = i < lanLv_version.Length ? Convert.ToInt32(lanLv_version[i]) : 0;
                         if (a > b)
                         {
                             lanTF = true;
@@ -188,7 +188,7 @@ namespace pop_out
                     for (int i = 0; i < wifi_version.Length; i++)
                     {
                         var a = Convert.ToInt32(wifi_version[i]);
-                        var b = Convert.ToInt32(wifiLv_version[i]);
+                        var b = i < wifiLv_version.Length ? Convert.ToInt32(wifiLv_version[i]) : 0;
                         if (a > b)
                         {
                             wifiTF = true;
@@ -225,7 +225,7 @@ namespace pop_out
                     for (int i = 0; i < usb30_version.Length; i++)
                     {
                         var a = Convert.ToInt32(usb30_version[i]);
-                        var b = Convert.ToInt32(usb30Lv_version[i]);
+                        var b = i < usb30Lv_version.Length ? Convert.ToInt32(usb30Lv_version[i]) : 0;
                         if (a > b)
                         {
                             usb30TF = true;
@@ -262,7 +262,7 @@ namespace pop_out
                     for (int i = 0; i < usb31_version.Length; i++)
                     {
                         var a = Convert.ToInt32(usb31_version[i]);
-                        var b = Convert.ToInt32(usb31Lv_version[i]);
+                        var b = i < usb31Lv_version.Length ? Convert.ToInt32(usb31Lv_version[i]) : 0;
                         if (a > b)
                         {
                             usb31TF = true;
@@ -301,7 +301,7 @@ namespace pop_out
                     for (int i = 0; i < cardreader_version.Length; i++)
                     {
                         var a = Convert.ToInt32(cardreader_version[i]);
-                        var b = Convert.ToInt32(cardreaderLv_version[i]);
+                        var b = i < cardreaderLv_version.Length ? Convert.ToInt32(cardreaderLv_version[i]) : 0;
                         if (a > b)
                         {
                             cardreaderTF = true;
@@ -338,7 +338,7 @@ namespace pop_out
                     for (int i = 0; i < osd_version.Length; i++)
                     {
                         var a = Convert.ToInt32(osd_version[i]);
-                        var b = Convert.ToInt32(osdLv_version[i]);
+                        var b = i < osdLv_version.Length ? Convert.ToInt32(osdLv_version[i]) : 0;
                         if (a > b)
                         {
                             osdTF = true;
@@ -376,7 +376,7 @@ namespace pop_out
                     for (int i = 0; i < hotkey_version.Length; i++)
                     {
                         var a = Convert.ToInt32(hotkey_version[i]);
-                        var b = Convert.ToInt32(hotkeyLv_version[i]);
+                        var b = i < hotkeyLv_version.Length ? Convert.ToInt32(hotkeyLv_version[i]) : 0;
                         if (a > b)
                         {
                             hotkeyTF = true;
@@ -421,7 +421,7 @@ namespace pop_out
                     for (int i = 0; i < intelrs_version.Length; i++)
                     {
                         var a = Convert.ToInt32(intelrs_version[i]);
-                        var b = Convert.ToInt32(intelrsLv_version[i]);
+                        var b = i < intelrsLv_version.Length ? Convert.ToInt32(intelrsLv_version[i]) : 0;
                         if (a > b)
                         {
                            intelrsTF = true;
@@ -458,7 +458,7 @@ namespace pop_out
                     for (int i = 0; i < bt_version.Length; i++)
                     {
                         var a = Convert.ToInt32(bt_version[i]);
-                        var b = Convert.ToInt32(btLv_version[i]);
+                        var b = i < btLv_version.Length ? Convert.ToInt32(btLv_version[i]) : 0;
                         if (a > b)
                         {
                             btTF = true;
@@ -495,7 +495,7 @@ namespace pop_out
                     for (int i = 0; i < intelme_version.Length; i++)
                     {
                         var a = Convert.ToInt32(intelme_version[i]);
-                        var b = Convert.ToInt32(intelmeLv_version[i]);
+                        var b = i < intelmeLv_version.Length ? Convert.ToInt32(intelmeLv_version[i]) : 0;
                         if (a > b)
                         {
                             intelmeTF = true;
@@ -532,7 +532,7 @@ namespace pop_out
                     for (int i = 0; i < intelmbi_version.Length; i++)
                     {
                         var a = Convert.ToInt32(intelmbi_version[i]);
-                        var b = Convert.ToInt32(intelmbiLv_version[i]);
+                        var b = i < intelmbiLv_version.Length ? Convert.ToInt32(intelmbiLv_version[i]) : 0;
                         if (a > b)
                         {
                             intelmbiTF = true;
@@ -569,7 +569,7 @@ namespace pop_out
                     for (int i = 0; i < inteltxei_version.Length; i++)
                     {
                         var a = Convert.ToInt32(inteltxei_version[i]);
-                        var b = Convert.ToInt32(inteltxeiLv_version[i]);
+                        var b = i < inteltxeiLv_version.Length ? Convert.ToInt32(inteltxeiLv_version[i]) : 0;
                         if (a > b)
                         {
                             inteltxeiTF = true;
@@ -606,7 +606,7 @@ namespace pop_out
                     for (int i = 0; i < intelSio_version.Length; i++)
                     {
                         var a = Convert.ToInt32(intelSio_version[i]);
-                        var b = Convert.ToInt32(intelSioLv_version[i]);
+                        var b = i < intelSioLv_version.Length ? Convert.ToInt32(intelSioLv_version[i]) : 0;
                         if (a > b)
                         {
                             intelSioTF = true;
@@ -645,7 +645,7 @@ namespace pop_out
                     for (int i = 0; i < touchpad_version.Length; i++)
                     {
                         var a = Convert.ToInt32(touchpad_version[i]);
-                        var b = Convert.ToInt32(touchpadLv_version[i]);
+                        var b = i < touchpadLv_version.Length ? Convert.ToInt32(touchpadLv_version[i]) : 0;
                         if (a > b)
                         {
                             touchpadTF = true;
@@ -682,7 +682,7 @@ namespace pop_out
                     for (int i = 0; i < nvga_version.Length; i++)
                     {
                         var a = Convert.ToInt32(nvga_version[i]);
-                        var b = Convert.ToInt32(nvgaLv_version[i]);
+                        var b = i < nvgaLv_version.Length ? Convert.ToInt32(nvgaLv_version[i]) : 0;
                         if (a > b)
                         {
                             nvgaTF = true;
@@ -719,7 +719,7 @@ namespace pop_out
                     for (int i = 0; i < dlan_version.Length; i++)
                     {
                         var a = Convert.ToInt32(dlan_version[i]);
-                        var b = Convert.ToInt32(dlanLv_version[i]);
+                        var b = i < dlanLv_version.Length ? Convert.ToInt32(dlanLv_version[i]) : 0;
                         if (a > b)
                         {
                             dlanTF = true;
@@ -762,7 +762,7 @@ namespace pop_out
                     for (int i = 0; i < sda_version.Length; i++)
                     {
                         var a = Convert.ToInt32(sda_version[i]);
-                        var b = Convert.ToInt32(sdaLv_version[i]);
+                        var b = i < sdaLv_version.Length ? Convert.ToInt32(sdaLv_version[i]) : 0;
                         if (a > b)
                         {
                             sdaTF = true;
@@ -799,7 +799,7 @@ namespace pop_out
                     for (int i = 0; i < smar_switch_version.Length; i++)
                     {
                         var a = Convert.ToInt32(smar_switch_version[i]);
-                        var b = Convert.ToInt32(smar_switchLv_version[i]);
+                        var b = i < smar_switchLv_version.Length ? Convert.ToInt32(smar_switchLv_version[i]) : 0;
                         if (a > b)
                         {
                             smar_switchTF = true;
@@ -838,7 +838,7 @@ namespace pop_out
                     for (int i = 0; i < usb_backup_version.Length; i++)
                     {
                         var a = Convert.ToInt32(usb_backup_version[i]);
-                        var b = Convert.ToInt32(usb_backupLv_version[i]);
+                        var b = i < usb_backupLv_version.Length ? Convert.ToInt32(usb_backupLv_version[i]) : 0;
                         if (a > b)
                         {
                             usb_backupTF = true;
@@ -877,7 +877,7 @@ namespace pop_out
                     for (int i = 0; i < macro_version.Length; i++)
                     {
                         var a = Convert.ToInt32(macro_version[i]);
-                        var b = Convert.ToInt32(macroLv_version[i]);
+                        var b = i < macroLv_version.Length ? Convert.ToInt32(macroLv_version[i]) : 0;
                         if (a > b)
                         {
                             macroTF = true;
@@ -916,7 +916,7 @@ namespace pop_out
                     for (int i = 0; i < xsplit_version.Length; i++)
                     {
                         var a = Convert.ToInt32(xsplit_version[i]);
-                        var b = Convert.ToInt32(xsplitLv_version[i]);
+                        var b = i < xsplitLv_version.Length ? Convert.ToInt32(xsplitLv_version[i]) : 0;
                         if (a > b)
                         {
                             xsplitTF = true;
@@ -1003,7 +1003,8 @@ namespace pop_out
 
                         }
                     }
-                    else if (p2.Substring(1, 1) == "A" || p2.Substring(1, 1) == "B" || p2.Substring(1, 1) == "C" || p2.Substring(1, 1) == "D" || pv.Substring(1, 1) == "A" || pv.Substring(1, 1) == "B" || pv.Substring(1, 1) == "C" || pv.Substring(1, 1) == "D")
+                    // A one-character suffix has no second character: it is padded, and compared as hex.
+                    else if (p2.PadRight(2).Substring(1, 1) == "A" || p2.PadRight(2).Substring(1, 1) == "B" || p2.PadRight(2).Substring(1, 1) == "C" || p2.PadRight(2).Substring(1, 1) == "D" || pv.PadRight(2).Substring(1, 1) == "A" || pv.PadRight(2).Substring(1, 1) == "B" || pv.PadRight(2).Substring(1, 1) == "C" || pv.PadRight(2).Substring(1, 1) == "D")
                     {
                         if (p2 == pv)
                         {
@@ -1116,7 +1117,7 @@ namespace pop_out
                     for (int i = 0; i < ap_version.Length; i++)
                     {
                         var a = Convert.ToInt32(ap_version[i]);
-                        var b = Convert.ToInt32(apLv_version[i]);
+                        var b = i < apLv_version.Length ? Convert.ToInt32(apLv_version[i]) : 0;
                         if (a > b)
                         {
                             apTF = true;

@@ -312,9 +312,13 @@ namespace pop_out
         {
             RegistryKey reg1 = Microsoft.Win32.Registry.LocalMachine;
             // The first assignment is overwritten here; the key is opened writable, which needs
-            // administrator rights, and OpenSubKey returns null if the key is absent, so SetValue
-            // below would then throw.
+            // administrator rights. 32-bit Windows has no Wow6432Node, so there its own RunOnce
+            // key is the one written.
             reg1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SoftWare\Wow6432Node\Microsoft\Windows\CurrentVersion\RunOnce", true);
+            if (reg1 == null)
+            {
+                reg1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SoftWare\Microsoft\Windows\CurrentVersion\RunOnce", true);
+            }
             // SetValue replaces any existing value of the same name, so repeated calls leave one
             // entry rather than adding duplicates.
             reg1.SetValue("SmartUpdate", @"C:\Program Files\NORRANO\Smart Update\urgent.exe");

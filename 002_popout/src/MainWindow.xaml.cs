@@ -705,9 +705,8 @@ namespace pop_out
             RegistryKey myreg;
 
             osnamekey = "SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion";
-            // Opening with write access requires administrator rights on HKLM, so without
-            // elevation this call can fail or return null, and the next line then throws.
-            myreg = Registry.LocalMachine.OpenSubKey(osnamekey, true);
+            // Opened for reading only: ProductName is all that is needed.
+            myreg = Registry.LocalMachine.OpenSubKey(osnamekey);
             OSname = myreg.GetValue("ProductName").ToString();
 
             // Windows 8.1 is tested before Windows 8 because any name containing "Windows 8.1"
