@@ -1,5 +1,5 @@
 /*
- * Stand-in sender for the programs that message RALLALIA: the pop-up (002_popout), which hands
+ * Stand-in sender for the programs that message RALLALIA: the pop-up (pop_out), which hands
  * it installers (2012) and BIOS packages (2013), and the updater that sends it error codes.
  * Usage: post TITLE MESSAGE WPARAM, e.g. post RALLALIA pintobar 1003
  * It calls FindWindow, RegisterWindowMessage and PostMessage of the user32.dll stand-in.
