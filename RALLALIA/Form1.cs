@@ -35,7 +35,7 @@ namespace RALLALIA
         }
 
 
-        IntPtr nprt = FindWindow(null, "Smart Update");
+        IntPtr smartUpdateWindow = FindWindow(null, "Smart Update");
         IntPtr HWND_BROADCAST = new IntPtr(0xffff);
         uint MSG_SHOW = RegisterWindowMessage("pintobar");
 
@@ -51,7 +51,7 @@ namespace RALLALIA
 
             }
         }
-        public string fuck = Application.StartupPath + "\\temp\\driver.xml";
+        public string driver_xml = Application.StartupPath + "\\temp\\driver.xml";
 
         private void Form1_Load(object sender, EventArgs e)
         {
@@ -617,7 +617,7 @@ namespace RALLALIA
         {
             string savepath=null;
             XmlDocument driver = new XmlDocument();
-            driver.Load(fuck);
+            driver.Load(driver_xml);
             XmlNode root = driver.SelectSingleNode("driver");
             foreach (XmlNode drive_ver in root.ChildNodes)
             {
@@ -627,7 +627,7 @@ namespace RALLALIA
                 }
                 
             }
-            driver.Save(fuck);
+            driver.Save(driver_xml);
             
             System.Diagnostics.Process.Start(savepath);
         }
@@ -636,7 +636,7 @@ namespace RALLALIA
             string savepath=null;
 
             XmlDocument driver = new XmlDocument();
-            driver.Load(fuck);
+            driver.Load(driver_xml);
             XmlNode root = driver.SelectSingleNode("driver");
             foreach (XmlNode drive_ver in root.ChildNodes)
             {
@@ -646,7 +646,7 @@ namespace RALLALIA
                 }
 
             }
-            driver.Save(fuck);
+            driver.Save(driver_xml);
             using (ZipFile zip = ZipFile.Read(savepath))  //解壓縮  
             {
                 zip.Password = "<zip-password>"; //解壓縮密碼
