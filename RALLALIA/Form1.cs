@@ -589,7 +589,7 @@ namespace RALLALIA
         {
             if (File.Exists(@"C:\Program Files\Northwind\Smart Switch\PinToToolbar.exe"))
             {
-                System.Diagnostics.Process.Start(@"C:\Program Files\Northwind\Smart Switch\PinToToolbar.exe");
+                Process.Start(@"C:\Program Files\Northwind\Smart Switch\PinToToolbar.exe");
             }
             else
             {
@@ -601,13 +601,13 @@ namespace RALLALIA
         {
             if (File.Exists(@"C:\Program Files\Northwind\Smart Switch\UNPinToToolbar.exe"))
             {
-                System.Diagnostics.Process.Start(@"C:\Program Files\Northwind\Smart Switch\UNPinToToolbar.exe");
+                Process.Start(@"C:\Program Files\Northwind\Smart Switch\UNPinToToolbar.exe");
             }
             else
             {
                 if (File.Exists(@"C:\Program Files\Northwind\Software Power Button\UNPinToToolbar.exe"))
                 {
-                    System.Diagnostics.Process.Start(@"C:\Program Files\Northwind\Software Power Button\UNPinToToolbar.exe");
+                    Process.Start(@"C:\Program Files\Northwind\Software Power Button\UNPinToToolbar.exe");
                 }
 
             }
@@ -629,7 +629,7 @@ namespace RALLALIA
             }
             driver.Save(driver_xml);
             
-            System.Diagnostics.Process.Start(savepath);
+            Process.Start(savepath);
         }
         private void bios_process()
         {
@@ -667,7 +667,7 @@ namespace RALLALIA
                 {
                     foreach (var j in file_set)
                     {
-                        Process.Start(j.ToString());
+                        Process.Start(j);
                         timer1.Enabled = false;
                     }
 
@@ -682,7 +682,7 @@ namespace RALLALIA
             {
                 foreach (var j in file_set)
                 {
-                    File.Delete(j.ToString());
+                    File.Delete(j);
                 }
 
             }
