@@ -18,7 +18,7 @@ namespace pop_out
     /// </summary>
     public partial class MainWindow : Window
     {
-        private void step_6()
+        private void offer_update()
         {
 
             // Branches are tested in a fixed order and only the first set flag is used, so at most
@@ -32,7 +32,7 @@ namespace pop_out
                 // goal is joined by plain concatenation, so it must already end with a path
                 // separator or the file name is glued onto the last folder name.
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = chipset_m;
                 w1.u_item1 = "chipset";
             }
@@ -42,7 +42,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = vga_m;
                 w1.u_item1 = "vga";
             }
@@ -52,7 +52,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = nvga_m;
                 w1.u_item1 = "nvga";
             }
@@ -62,7 +62,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = audio_m;
                 w1.u_item1 = "audio";
             }
@@ -72,7 +72,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = lan_m;
                 w1.u_item1 = "lan";
             }
@@ -82,7 +82,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = wifi_m;
                 w1.u_item1 = "wifi";
             }
@@ -92,7 +92,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = usb30_m;
                 w1.u_item1 = "usb30";
             }
@@ -102,7 +102,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = usb31_m;
                 w1.u_item1 = "usb31";
             }
@@ -112,7 +112,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = cardreader_m;
                 w1.u_item1 = "cardreader";
             }
@@ -122,7 +122,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = osd_m;
                 w1.u_item1 = "osd";
             }
@@ -132,7 +132,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = hotkey_m;
                 w1.u_item1 = "hotkey";
             }
@@ -142,7 +142,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = intelrs_m;
                 w1.u_item1 = "intelrs";
             }
@@ -152,7 +152,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = intelmbi_m;
                 w1.u_item1 = "intelmbi";
             }
@@ -162,7 +162,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = inteltxei_m;
                 w1.u_item1 = "inteltxei";
             }
@@ -172,7 +172,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = intelSio_m;
                 w1.u_item1 = "intelSio";
             }
@@ -182,7 +182,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = bt_m;
                 w1.u_item1 = "bt";
             }
@@ -192,7 +192,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = touchpad_m;
                 w1.u_item1 = "touchpad";
             }
@@ -202,7 +202,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = dlan_m;
                 w1.u_item1 = "dlan";
             }
@@ -212,7 +212,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = intelme_m;
                 w1.u_item1 = "intelme";
             }
@@ -222,7 +222,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = sda_m;
                 w1.u_item1 = "sda";
             }
@@ -232,7 +232,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = smar_switch_m;
                 w1.u_item1 = "smar_switch";
             }
@@ -242,7 +242,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = usb_backup_m;
                 w1.u_item1 = "usb_backup";
             }
@@ -252,7 +252,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = macro_m;
                 w1.u_item1 = "macro";
             }
@@ -262,7 +262,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = bios_m;
                 w1.u_item1 = "bios";
             }
@@ -272,7 +272,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = ap_m;
                 w1.u_item1 = "ap";
             }
@@ -282,7 +282,7 @@ namespace pop_out
                 index = w1.src_link1.LastIndexOf("/");
 
                 w1.savapath1 = goal + w1.src_link1.Substring(index + 1);
-                iftrue();
+                show_pop();
                 w1.update_msg1 = xsplit_m;
                 w1.u_item1 = "xsplit";
             }
@@ -291,13 +291,13 @@ namespace pop_out
 
 
         /// <summary>
-        /// Makes the pop-up visible and starts the formClose timer; every matched branch in step_6
-        /// calls this, so the form only appears when an item was found.
+        /// Makes the pop-up visible and starts the formClose timer; every matched branch in
+        /// offer_update calls this, so the form only appears when an item was found.
         /// </summary>
-        private void iftrue()
+        private void show_pop()
         {
             f1.Visibility = Visibility.Visible;
-            // The timer is started on each call, so anything that calls step_6 more than once
+            // The timer is started on each call, so anything that calls offer_update more than once
             // restarts the same timer rather than creating a second one.
             formClose.Start();
 
@@ -308,7 +308,7 @@ namespace pop_out
         /// startup.exe exists, run once at the next start-up; Windows removes RunOnce values once
         /// it runs them.
         /// </summary>
-        private void regekey()
+        private void write_runonce()
         {
             RegistryKey reg1 = Microsoft.Win32.Registry.LocalMachine;
             // The first assignment is overwritten here; the key is opened writable, which needs
@@ -336,7 +336,7 @@ namespace pop_out
         [STAThread]
         public static void Main()
         {
-            // The window is not shown here: step_6 shows it when it finds an item.
+            // The window is not shown here: offer_update shows it when it finds an item.
             Application app = new Application();
             new MainWindow();
             app.Run();

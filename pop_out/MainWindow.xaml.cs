@@ -204,7 +204,7 @@ namespace pop_out
                wifi_x11,
                clean_temp;
         Window1 w1 = new Window1();
-        IntPtr nprt = FindWindow(null, "RALLALIA");
+        IntPtr rallaliaWindow = FindWindow(null, "RALLALIA");
         uint MSG_SHOW = RegisterWindowMessage("pintobar");
         int formClose_count;
         bool chipsetTF,
@@ -243,7 +243,7 @@ namespace pop_out
         {
             // Runs before InitializeComponent, so it must not touch any XAML-named element such as
             // f1.
-            regekey();
+            write_runonce();
             InitializeComponent();
             language();
             // info() fills modelname, refreshtag and OSbit; raid_detect, fromXML and detect below
@@ -291,7 +291,7 @@ namespace pop_out
             }
 
             compare();
-            step_6();
+            offer_update();
         }
 
         private void f1_Loaded(object sender, RoutedEventArgs e)
@@ -376,7 +376,7 @@ namespace pop_out
             {
                 // RALLALIA unpacks the BIOS package (2013) or starts the installer (2012) that
                 // driver.xml names.
-                PostMessage(nprt, MSG_SHOW, (UIntPtr)(w1.u_item1 == "bios" ? 2013u : 2012u), IntPtr.Zero);
+                PostMessage(rallaliaWindow, MSG_SHOW, (UIntPtr)(w1.u_item1 == "bios" ? 2013u : 2012u), IntPtr.Zero);
             }
             Environment.Exit(Environment.ExitCode);
         }
