@@ -310,21 +310,19 @@ namespace pop_out
         /// </summary>
         private void write_runonce()
         {
-            RegistryKey reg1 = Microsoft.Win32.Registry.LocalMachine;
-            // The first assignment is overwritten here; the key is opened writable, which needs
-            // administrator rights. 32-bit Windows has no Wow6432Node, so there its own RunOnce
-            // key is the one written.
-            reg1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SoftWare\Wow6432Node\Microsoft\Windows\CurrentVersion\RunOnce", true);
+            // The key is opened writable, which needs administrator rights. 32-bit Windows has no
+            // Wow6432Node, so there its own RunOnce key is the one written.
+            RegistryKey reg1 = Registry.LocalMachine.OpenSubKey(@"SoftWare\Wow6432Node\Microsoft\Windows\CurrentVersion\RunOnce", true);
             if (reg1 == null)
             {
-                reg1 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SoftWare\Microsoft\Windows\CurrentVersion\RunOnce", true);
+                reg1 = Registry.LocalMachine.OpenSubKey(@"SoftWare\Microsoft\Windows\CurrentVersion\RunOnce", true);
             }
             // SetValue replaces any existing value of the same name, so repeated calls leave one
             // entry rather than adding duplicates.
             reg1.SetValue("SmartUpdate", @"C:\Program Files\NORRANO\Smart Update\urgent.exe");
             // The check is on startup.exe, but the value written points at run.bat; the entry is
             // only added when that exe is present.
-            if (System.IO.File.Exists(@"C:\Program Files\NORRANO\Smart Switch\startup.exe"))
+            if (File.Exists(@"C:\Program Files\NORRANO\Smart Switch\startup.exe"))
             {
                 reg1.SetValue("SwPwrBtn", @"C:\Program Files\NORRANO\Smart Switch\run.bat");
             }

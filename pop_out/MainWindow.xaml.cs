@@ -320,24 +320,24 @@ namespace pop_out
             //D: 有driver.xml才有可能存在exe檔
             if (File.Exists(goal + "driver.xml"))
             {
-                string[] batname = Directory.GetFiles(goal, "*.exe");
-                if (batname.Length != 0)
+                string[] exe_exist = Directory.GetFiles(goal, "*.exe");
+                if (exe_exist.Length != 0)
                 {
-                    foreach (string sname in batname)
+                    foreach (string exename in exe_exist)
                     {
-                        File.Delete(sname.ToString());
+                        File.Delete(exename);
                     }
                 }
                 File.Delete(goal + "driver.xml");
             }
 
             //E:刪除存在的zip檔
-            string[] zip_exist = Directory.GetFiles(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\temp", "*.zip");
+            string[] zip_exist = Directory.GetFiles(goal, "*.zip");
             if (zip_exist.Length != 0)
             {
                 foreach (string zipname in zip_exist)
                 {
-                    File.Delete(zipname.ToString());
+                    File.Delete(zipname);
                 }
             }
 
@@ -369,7 +369,7 @@ namespace pop_out
             // Stopping the timer before the modal dialog keeps the countdown from exiting the
             // process while the details window is open.
             formClose.Stop();
-            f1.Visibility = System.Windows.Visibility.Hidden;
+            f1.Visibility = Visibility.Hidden;
             // ShowDialog blocks here until Window1 closes; the pop-up stays hidden rather than
             // closed, so w1 keeps the values info() copied into it.
             if (w1.ShowDialog() == true)
@@ -385,9 +385,7 @@ namespace pop_out
         {
             // Chinese text is chosen only for the exact LCIDs below; any other culture, including
             // other Chinese locales, falls back to the non-Chinese text.
-            int language2u = CultureInfo.CurrentCulture.LCID;
-
-            switch (language2u)
+            switch (CultureInfo.CurrentCulture.LCID)
             {
                 case 1028:    //Taiwan
                     chinese_visible = true;
@@ -701,12 +699,10 @@ namespace pop_out
                 OSbit = "x64";
             }
             //二、判斷作業系統
-            string osnamekey;
             RegistryKey myreg;
 
-            osnamekey = "SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion";
             // Opened for reading only: ProductName is all that is needed.
-            myreg = Registry.LocalMachine.OpenSubKey(osnamekey);
+            myreg = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
             OSname = myreg.GetValue("ProductName").ToString();
 
             // Windows 8.1 is tested before Windows 8 because any name containing "Windows 8.1"
