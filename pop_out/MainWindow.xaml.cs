@@ -317,7 +317,7 @@ namespace pop_out
 
         public void delete_process()
         {
-            //D: 有driver.xml才有可能存在exe檔
+            //有driver.xml才有可能存在exe檔
             if (File.Exists(goal + "driver.xml"))
             {
                 string[] exe_exist = Directory.GetFiles(goal, "*.exe");
@@ -331,7 +331,7 @@ namespace pop_out
                 File.Delete(goal + "driver.xml");
             }
 
-            //E:刪除存在的zip檔
+            //刪除存在的zip檔
             string[] zip_exist = Directory.GetFiles(goal, "*.zip");
             if (zip_exist.Length != 0)
             {
@@ -341,7 +341,7 @@ namespace pop_out
                 }
             }
 
-            //F: 刪除存在的bios路徑
+            //刪除存在的bios路徑
             if (Directory.Exists(goal + "bios"))
             {
                 // Recursive delete removes the bios folder together with everything inside it.
@@ -428,7 +428,7 @@ namespace pop_out
         #region 機型判定
         private void info()
         {
-            //一、抓機型與系統架構
+            //抓機型與系統架構
             ManagementObjectSearcher objCSSearcher = new ManagementObjectSearcher("SELECT * FROM win32_computersystem");
 
             // win32_computersystem normally yields one row; if there are several, the last one's
@@ -698,7 +698,7 @@ namespace pop_out
             {
                 OSbit = "x64";
             }
-            //二、判斷作業系統
+            //判斷作業系統
             RegistryKey myreg;
 
             // Opened for reading only: ProductName is all that is needed.
