@@ -951,50 +951,50 @@ namespace pop_out
             {
                 // Each '/'-separated part of biosLn and biosA is concatenated into one digit
                 // string and compared as an Int32. For example, "01/15/2020" becomes "01152020",
-                // which is 1152020. The loop indexes pn using p1's length, so biosA needs at least
-                // as many parts as biosLn. Every part must be numeric, or Convert.ToInt32 throws a
-                // FormatException.
-                string[] p1 = biosLn.Split('/');
-                string[] pn = biosA.Split('/');
-                string nn = null;
-                string ps = null;
-                for (int a = 0; a < p1.Length; a++)
+                // which is 1152020. The loop indexes biosA_date using biosLn_date's length, so
+                // biosA needs at least as many parts as biosLn. Every part must be numeric, or
+                // Convert.ToInt32 throws a FormatException.
+                string[] biosLn_date = biosLn.Split('/');
+                string[] biosA_date = biosA.Split('/');
+                string biosLn_digits = null;
+                string biosA_digits = null;
+                for (int a = 0; a < biosLn_date.Length; a++)
                 {
-                    nn += p1[a];
-                    ps += pn[a];
+                    biosLn_digits += biosLn_date[a];
+                    biosA_digits += biosA_date[a];
                 }
                 // Any difference in the date-derived numbers, higher or lower, sets biosTF to
                 // true. The version suffix is examined only when the two numbers are equal.
-                if (Convert.ToInt32(nn) > Convert.ToInt32(ps))
+                if (Convert.ToInt32(biosLn_digits) > Convert.ToInt32(biosA_digits))
                 {
                     biosTF = true;
                 }
-                else if (Convert.ToInt32(nn) < Convert.ToInt32(ps))
+                else if (Convert.ToInt32(biosLn_digits) < Convert.ToInt32(biosA_digits))
                 {
                     biosTF = true;
                 }
-                else if (Convert.ToInt32(nn) == Convert.ToInt32(ps))
+                else if (Convert.ToInt32(biosLn_digits) == Convert.ToInt32(biosA_digits))
                 {
 
                     // Only the text after the last '.' is compared. In "X.Y.1A", that is "1A". If
                     // there is no '.', LastIndexOf returns -1 and the whole string is taken.
-                    string p2 = biosLv.Substring(biosLv.LastIndexOf(".") + 1, biosLv.Length - biosLv.LastIndexOf(".") - 1);
-                    string pv = bios_v.Substring(bios_v.LastIndexOf(".") + 1, bios_v.Length - bios_v.LastIndexOf(".") - 1);
+                    string biosLv_suffix = biosLv.Substring(biosLv.LastIndexOf(".") + 1, biosLv.Length - biosLv.LastIndexOf(".") - 1);
+                    string bios_v_suffix = bios_v.Substring(bios_v.LastIndexOf(".") + 1, bios_v.Length - bios_v.LastIndexOf(".") - 1);
                     // Anything from the last 'T' onward is dropped before comparing, so "1AT2" is
                     // compared as "1A".
-                    if (p2.Contains("T"))
+                    if (biosLv_suffix.Contains("T"))
                     {
-                        p2 = p2.Substring(0, p2.LastIndexOf("T"));
+                        biosLv_suffix = biosLv_suffix.Substring(0, biosLv_suffix.LastIndexOf("T"));
                     }
-                    if (pv.Contains("T"))
+                    if (bios_v_suffix.Contains("T"))
                     {
-                        pv = pv.Substring(0, pv.LastIndexOf("T"));
+                        bios_v_suffix = bios_v_suffix.Substring(0, bios_v_suffix.LastIndexOf("T"));
                     }
                     // If either suffix ends in 'R', the pair counts as up to date regardless of
                     // the rest. When the listed version equals biostemp, bios_v is overwritten
                     // with it, so later displays show biostemp. Substring(Length - 1) throws on an
                     // empty suffix.
-                    if (p2.Substring(p2.Length - 1, 1) == "R" || pv.Substring(pv.Length - 1, 1) == "R")
+                    if (biosLv_suffix.Substring(biosLv_suffix.Length - 1, 1) == "R" || bios_v_suffix.Substring(bios_v_suffix.Length - 1, 1) == "R")
                     {
                         biosTF = false;
                         if (biosLv == biostemp)
@@ -1004,23 +1004,23 @@ namespace pop_out
                         }
                     }
                     // A one-character suffix has no second character: it is padded, and compared as hex.
-                    else if (p2.PadRight(2).Substring(1, 1) == "A" || p2.PadRight(2).Substring(1, 1) == "B" || p2.PadRight(2).Substring(1, 1) == "C" || p2.PadRight(2).Substring(1, 1) == "D" || pv.PadRight(2).Substring(1, 1) == "A" || pv.PadRight(2).Substring(1, 1) == "B" || pv.PadRight(2).Substring(1, 1) == "C" || pv.PadRight(2).Substring(1, 1) == "D")
+                    else if (biosLv_suffix.PadRight(2).Substring(1, 1) == "A" || biosLv_suffix.PadRight(2).Substring(1, 1) == "B" || biosLv_suffix.PadRight(2).Substring(1, 1) == "C" || biosLv_suffix.PadRight(2).Substring(1, 1) == "D" || bios_v_suffix.PadRight(2).Substring(1, 1) == "A" || bios_v_suffix.PadRight(2).Substring(1, 1) == "B" || bios_v_suffix.PadRight(2).Substring(1, 1) == "C" || bios_v_suffix.PadRight(2).Substring(1, 1) == "D")
                     {
-                        if (p2 == pv)
+                        if (biosLv_suffix == bios_v_suffix)
                         {
                             biosTF = false;
                         }
-                        else if (p2 != pv)
+                        else if (biosLv_suffix != bios_v_suffix)
                         {
                             biosTF = true;
                         }
                     }
 
-                    else if (Convert.ToInt32(p2, 16) == (Convert.ToInt32(pv, 16)))
+                    else if (Convert.ToInt32(biosLv_suffix, 16) == (Convert.ToInt32(bios_v_suffix, 16)))
                     {
                         biosTF = false;
                     }
-                    else if (Convert.ToInt32(p2, 16) < Convert.ToInt32(pv, 16))
+                    else if (Convert.ToInt32(biosLv_suffix, 16) < Convert.ToInt32(bios_v_suffix, 16))
                     {
                         biosTF = true;
                     }
@@ -1037,11 +1037,11 @@ namespace pop_out
                     // then 0x03 = 3. Both parts must match for ecTF to be false.
                     if (ecLn.Contains("T") && ec.Contains("T"))
                     {
-                        var T = ecLn.IndexOf("T");
-                        var S = ec.IndexOf("T");
-                        if (Convert.ToInt32(ecLn.Substring(1, T - 1), 16) == Convert.ToInt32(ec.Substring(1, S - 1), 16))
+                        var ecLn_T = ecLn.IndexOf("T");
+                        var ec_T = ec.IndexOf("T");
+                        if (Convert.ToInt32(ecLn.Substring(1, ecLn_T - 1), 16) == Convert.ToInt32(ec.Substring(1, ec_T - 1), 16))
                         {
-                            if (Convert.ToInt32(ecLn.Substring(T + 1, ecLn.Length - (T + 1)), 16) == Convert.ToInt32(ec.Substring(S + 1, ec.Length - (S + 1)), 16))
+                            if (Convert.ToInt32(ecLn.Substring(ecLn_T + 1, ecLn.Length - (ecLn_T + 1)), 16) == Convert.ToInt32(ec.Substring(ec_T + 1, ec.Length - (ec_T + 1)), 16))
                             {
                                 ecTF = false;
                                 
